@@ -1,0 +1,89 @@
+using MireNix.model;
+using System;
+using System.Collections.Generic;
+using System.Net.Http;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace MireNix
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class sayimgir : ContentPage
+    {
+        /// <summary>
+        /// Item being counted; its kalan is overwritten with the new count only after a post that
+        /// throws no exception, so a repeat on this page compares against the last sent value.
+        /// </summary>
+        stoklistesi gelenstok;
+        public sayimgir(stoklistesi _gelen)
+        {
+            InitializeComponent();
+            gelenstok = _gelen;
+            lblkod.Text = _gelen.kodlar;
+            lbladi.Text = _gelen.Adi;
+            lbldepartman.Text = _gelen.Departman;
+            // Prefills the entry with the stored count, so pressing the button unchanged is
+            // rejected as not different.
+            txtsayim.Text = _gelen.kalan.ToString();
+            Title = _gelen.Barkod;
+        }
+
+        private async void btntus_Clicked(object sender, EventArgs e)
+        {
+            try
+            {
+                // Any parse failure, including empty or whitespace text, lands in the catch below
+                // as an invalid-number alert.
+                double yeni = double.Parse(txtsayim.Text.Trim());
+                if (yeni <= 0) { await DisplayAlert("Hata", "Lütfen 0' dan Büyük Sayı Giriniz", "Tamam"); return; }
+                if (gelenstok.kalan.Equals(yeni)) { await DisplayAlert("Hata", "Lütfen Farklı Sayı Giriniz", "Tamam"); return; }
+                // Not awaited, so failures inside SayimGir never reach this catch; it reports its
+                // own errors.
+                SayimGir(yeni);
+            }
+            catch { await DisplayAlert("Hata", "Lütfen Geçerli Sayı Giriniz", "Tamam"); }
+        }
+        async void SayimGir(double alin)
+        {
+            bool hata = false;
+            string ssa = "";
+            IsBusy = true;
+            List<KeyValuePair<string, string>> postData = new List<KeyValuePair<string, string>>
+                {
+                    new KeyValuePair<string,string>("stokno",gelenstok.StokNo),
+                    new KeyValuePair<string,string>("barkodno",gelenstok.BarkodNo),
+                    new KeyValuePair<string,string>("barkod",gelenstok.Barkod),
+                    new KeyValuePair<string,string>("kod",gelenstok.Kod),
+                    new KeyValuePair<string,string>("adi",gelenstok.Adi),
+                    new KeyValuePair<string, string>("adet", alin.ToString().Replace(",",".")),
+                    new KeyValuePair<string, string>("onceadet", gelenstok.kalan.ToString().Replace(",",".")),
+                    new KeyValuePair<string, string>("depono", genelayar.depono.ToString())
+                };
+            FormUrlEncodedContent content = new FormUrlEncodedContent(postData);
+            try
+            {
+                HttpResponseMessage response = await genelayar.client.PostAsync(genelayar.yol + "sayimgir", content);
+                // The response status is not checked, so an HTTP error reply still counts as
+                // success below.
+                ssa = response.Content.ReadAsStringAsync().Result;
+
+            }
+            catch (Exception xm)
+            {
+                ssa = xm.Message;
+                hata = true;
+            }
+            if (hata)
+            {
+                IsBusy = false;
+                await DisplayAlert("Hata", "Hata Oluştu !\n" + ssa, "Tamam");
+            }
+            else
+            {
+                IsBusy = false;
+                gelenstok.kalan = alin;
+                await DisplayAlert("Bilgi", "Değişiklik Yapıldı", "Tamam");
+            }
+        }
+    }
+}
