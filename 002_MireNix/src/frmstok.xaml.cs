@@ -424,11 +424,11 @@ namespace MireNix
         }
         string BuyukHarfCevir(string al)
         {
-            // Trim and ToUpper run first. The Replace calls then convert Turkish lowercase letters
-            // that ToUpper may leave unchanged: "ı" becomes "I" and "i" becomes "İ". For example,
-            // " şişe " becomes "ŞİŞE". A null argument throws on Trim, so every caller passes an
-            // Entry's Text.
-            return al.Trim().ToUpper().Replace("ı","I").Replace("i", "İ").Replace("ü", "Ü").Replace("ğ", "Ğ").Replace("ş", "Ş").Replace("ö", "Ö").Replace("ç", "Ç");
+            // The Replace calls convert the Turkish lowercase letters before ToUpper, whose own
+            // mapping of "i" depends on the phone's culture: "ı" becomes "I" and "i" becomes "İ".
+            // For example, " şişe " becomes "ŞİŞE". A null argument throws on Trim, so every caller
+            // passes an Entry's Text.
+            return al.Trim().Replace("ı","I").Replace("i", "İ").Replace("ü", "Ü").Replace("ğ", "Ğ").Replace("ş", "Ş").Replace("ö", "Ö").Replace("ç", "Ç").ToUpper();
         }
         /// <summary>
         /// Copies every field back into the card and upper-cases the free-text fields. Pickers with
