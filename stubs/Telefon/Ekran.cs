@@ -76,17 +76,15 @@ namespace Telefon
                 nav.Pushed += (s, e) =>
                 {
                     var yigin = nav.Navigation.NavigationStack;
-                    Kaybet(yigin.Count > 1 ? yigin[yigin.Count - 2] : null);
+                    (yigin.Count > 1 ? yigin[yigin.Count - 2] : null)?.SendDisappearing();
                     Belir(e.Page);
                 };
-                nav.Popped += (s, e) => { Kaybet(e.Page); Belir(nav.CurrentPage); };
+                nav.Popped += (s, e) => { e.Page.SendDisappearing(); Belir(nav.CurrentPage); };
                 nav.PoppedToRoot += (s, e) => Belir(nav.CurrentPage);
             }
             Belir(uygulama.MainPage);
             uygulama.SendStart();
         }
-
-        static void Kaybet(Page sayfa) => sayfa?.SendDisappearing();
 
         static void Belir(Page sayfa)
         {

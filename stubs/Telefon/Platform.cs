@@ -24,23 +24,7 @@ namespace Telefon
         readonly BlockingCollection<Action> kuyruk = new BlockingCollection<Action>();
         int bekleyen;
 
-        public static TimeSpan Sabir { get; set; } = TimeSpan.FromSeconds(30);
-
         public override void Post(SendOrPostCallback d, object state) => kuyruk.Add(() => d(state));
-
-        public override void Send(SendOrPostCallback d, object state)
-        {
-            if (Current == this)
-            {
-                d(state);
-                return;
-            }
-            using (var bitti = new ManualResetEventSlim())
-            {
-                Post(_ => { try { d(state); } finally { bitti.Set(); } }, null);
-                bitti.Wait();
-            }
-        }
 
         public override void OperationStarted() => Interlocked.Increment(ref bekleyen);
 
@@ -55,7 +39,7 @@ namespace Telefon
             try
             {
                 Yurut(is_);
-                DateTime sinir = DateTime.UtcNow + Sabir;
+                DateTime sinir = DateTime.UtcNow.AddSeconds(30);
                 while (true)
                 {
                     if (kuyruk.TryTake(out Action sonraki, Volatile.Read(ref bekleyen) > 0 ? 20 : 0))
