@@ -277,8 +277,7 @@ namespace Telefon
         public static string Komut(string satir)
         {
             string[] p = satir.Trim().Split(new[] { ' ' }, 3);
-            object Oge() => int.TryParse(p.Length > 1 ? p[1] : "", out int n) && n >= 1 && n <= ogeler.Count ? ogeler[n - 1] : null;
-            object oge = Oge();
+            object oge = int.TryParse(p.Length > 1 ? p[1] : "", out int n) && n >= 1 && n <= ogeler.Count ? ogeler[n - 1] : null;
             switch (p[0])
             {
                 case "tap" when oge is ValueTuple<ListView, int> satirOgesi:
