@@ -84,8 +84,9 @@ namespace MireNix
             {
 
                 var cevap = await genelayar.client.PostAsync(genelayar.yol + "kullanici", httpContent);
-                // Reads the body of any status code, so an error page reaches the deserializer as
-                // well.
+                // An error status throws here, so an error page is reported below and never reaches
+                // the deserializer.
+                cevap.EnsureSuccessStatusCode();
                 varsayilan = cevap.Content.ReadAsStringAsync().Result;
                 sonuc = varsayilan;
                 
@@ -94,8 +95,8 @@ namespace MireNix
             catch (Exception eex)
             {
                 await DisplayAlert("Hata", "Hata Oluştu !\n" + eex.Message, "Tamam");
-                // On a network failure the caller gets a body with the result set to zero, so
-                // sign-in fails after the error alert.
+                // On a network failure or an error status the caller gets a body with the result set
+                // to zero, so sign-in fails after the error alert.
                 sonuc = "{\"sounuc\":0,\"degistirme\":\"HAYIR\",\"gorme\":\"HAYIR\"}";
             }
 

@@ -100,6 +100,7 @@ namespace MireNix
                 if (!genelayar.demo)
                 {
                     var httpsonuc = await genelayar.client.PostAsync(genelayar.yol + "okut", req);
+                    httpsonuc.EnsureSuccessStatusCode();
                     var send_result = httpsonuc.Content.ReadAsStringAsync().Result;
                 }
                 // Code after the await may resume off the UI thread, so the list and beep are

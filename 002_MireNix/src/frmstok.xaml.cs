@@ -91,7 +91,11 @@ namespace MireNix
             var content = new FormUrlEncodedContent(keyvalues);
             try
             {
-                sonuc = (await genelayar.client.PostAsync(genelayar.yol + "barkodbul", content)).Content.ReadAsStringAsync().Result;
+                sonuc = (await genelayar.client.PostAsync(genelayar.yol + "barkodbul", content)).EnsureSuccessStatusCode().Content.ReadAsStringAsync().Result;
+                // The server reply is parsed straight into the card; a new barcode is expected to
+                // come back as a card with stokno 0. An error status or a body that is not JSON
+                // lands in the catch, so the card stays null.
+                GeciStok = JsonConvert.DeserializeObject<gecicistok>(sonuc);
             }
             catch (Exception ex)
             {
@@ -106,9 +110,6 @@ namespace MireNix
                 await DisplayAlert("Hata", "Hata Oluştu !\n"+ sonuc, "Tamam");
                 return;
             }            
-            // The server reply is parsed straight into the card; a new barcode is expected to come
-            // back as a card with stokno 0.
-            GeciStok = JsonConvert.DeserializeObject<gecicistok>(sonuc);
             // Doldur is posted to the main thread, so it may run after the indicator below is
             // already hidden.
             Device.BeginInvokeOnMainThread(async () =>
@@ -207,10 +208,10 @@ namespace MireNix
             ozelkodlar.ItemsSource = ozelkod;
             angruplar.ItemsSource = angr;
             birimler.ItemsSource = birimlist;
-            // IndexOf returns -1 when departmanAdi is missing, and Math.Max lifts both -1 and 0 to
-            // 1. For example, a missing name or the first entry both select the second entry. So
-            // Esle always finds a non-null department when at least two entries exist.
-            departmanlar.SelectedIndex = Math.Max(1,departmanlar.Items.IndexOf(GeciStok.departmanAdi));
+            // IndexOf returns -1 when departmanAdi is missing, and Math.Max lifts it to 0, so a
+            // missing name selects the first entry. So Esle always finds a non-null department
+            // when the list has an entry.
+            departmanlar.SelectedIndex = Math.Max(0,departmanlar.Items.IndexOf(GeciStok.departmanAdi));
             if (ozelkod.Length>0)
             {
                 ozelkodlar.SelectedIndex = ozelkodlar.Items.IndexOf(GeciStok.ozelKod);
@@ -280,7 +281,7 @@ namespace MireNix
             if (sender != null)
             {
                 Picker deger = sender as Picker;
-                if (deger.SelectedItem != null)
+                if (deger.SelectedItem != null && GeciStok != null)
                 {
                     string ana = deger.SelectedItem.ToString();
                     AltYaz(ana);
@@ -293,7 +294,7 @@ namespace MireNix
             if (sender != null)
             {
                 Picker deger = sender as Picker;
-                if (deger.SelectedItem != null)
+                if (deger.SelectedItem != null && GeciStok != null)
                 {
                     string ana = deger.SelectedItem.ToString();
                     AltGrupYaz(ana);
@@ -319,7 +320,7 @@ namespace MireNix
             }
             if (devam)
             {
-                if (GeciStok.stokno == 0)
+                if (GeciStok?.stokno == 0)
                 {
                     var ne = await EskidenVarmi();
                     if (ne != 0 || ne != GeciStok.stokno)
@@ -443,7 +444,7 @@ namespace MireNix
             GeciStok.dpKod = BuyukHarfCevir(dpkod.Text);
             GeciStok.ureticiKodu = BuyukHarfCevir(ureticikod.Text);
             GeciStok.ek6 = BuyukHarfCevir(raf.Text);
-            // No null check here; Doldur always sets a department index of at least 1.
+            // No null check here; Doldur always sets a department index of at least 0.
             GeciStok.departmanAdi = departmanlar.SelectedItem.ToString();
             if (anakatagori.SelectedItem != null)
             {

@@ -144,7 +144,7 @@ namespace MireNix
                 {
                     await DisplayAlert("Uyarı", $@"Stok kartının resmini saklamak ve değiştimek için lütfen ayarlar sayfasından 
                             MireNix uygulaması için kamera kullanımı iznini etkinleştiriniz. 
-                            Ayarlar > Gizlilik > Kamera > SelviVio Resim\n\rHata: {ex.Message}", "Tamam");
+                            Ayarlar > Gizlilik > Kamera > SelviVio Resim" + $"\nHata: {ex.Message}", "Tamam");
                 }
                 else
                 {
@@ -174,9 +174,10 @@ namespace MireNix
             try
             {
                 HttpResponseMessage response = await client.PostAsync(requestUrl, formData);
+                response.EnsureSuccessStatusCode();
                 var responseString = response.Content.ReadAsStringAsync().Result;
-                // The local photo is deleted once PostAsync returns, whatever the status code.
-                // Only exceptions reach the catch, and in that case the file stays on disk.
+                // The local photo is deleted only once the server accepted it. An error status or
+                // any other exception reaches the catch, and in that case the file stays on disk.
                 if (File.Exists(p))
                 {
                     File.Delete(p);
@@ -187,6 +188,10 @@ namespace MireNix
             catch (Exception ex)
             {
                 await DisplayAlert("Hata", "Hata Oluştu !\nHata:" + ex.Message, "Tamam");
+            }
+            finally
+            {
+                formData.Dispose();
             }
         }
 
@@ -288,9 +293,10 @@ namespace MireNix
             try
             {
                 HttpResponseMessage response = await client.PostAsync(genelayar.yol+"raf", content);
+                response.EnsureSuccessStatusCode();
                 var responseString = response.Content.ReadAsStringAsync().Result;
-                // Any HTTP response counts as success here; only an exception makes this method
-                // return false.
+                // Only a success status counts; an error status or any other exception makes this
+                // method return false.
                 sonuc = true;
             }
             catch (Exception ex)
@@ -335,6 +341,7 @@ namespace MireNix
             try
             {
                 HttpResponseMessage response = await client.PostAsync(genelayar.yol + "ekbarkod", content);
+                response.EnsureSuccessStatusCode();
                 var responseString = response.Content.ReadAsStringAsync().Result;
                 sonuc = true;
             }

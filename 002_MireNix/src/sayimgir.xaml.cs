@@ -12,7 +12,7 @@ namespace MireNix
     {
         /// <summary>
         /// Item being counted; its kalan is overwritten with the new count only after a post that
-        /// throws no exception, so a repeat on this page compares against the last sent value.
+        /// the server accepted, so a repeat on this page compares against the last sent value.
         /// </summary>
         stoklistesi gelenstok;
         public sayimgir(stoklistesi _gelen)
@@ -63,8 +63,9 @@ namespace MireNix
             try
             {
                 HttpResponseMessage response = await genelayar.client.PostAsync(genelayar.yol + "sayimgir", content);
-                // The response status is not checked, so an HTTP error reply still counts as
-                // success below.
+                // An HTTP error reply throws here, so it is reported below rather than counted as
+                // success.
+                response.EnsureSuccessStatusCode();
                 ssa = response.Content.ReadAsStringAsync().Result;
 
             }

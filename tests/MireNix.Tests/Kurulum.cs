@@ -3,6 +3,10 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
+using Microsoft.AspNetCore.Builder;
+using Microsoft.AspNetCore.Hosting;
+using Microsoft.AspNetCore.Http;
+using Microsoft.Extensions.Logging;
 using MireNix;
 using MireNix.Droid.bilgi;
 using Newtonsoft.Json;
@@ -24,24 +28,44 @@ namespace MireNix.Tests
     {
         public static Veri Veri { get; private set; }
         public static int Port { get; private set; }
+        /// <summary>A server that answers every request with an HTML error page.</summary>
+        public static int HataPort { get; private set; }
         public static Android.App.Activity Aktivite { get; private set; }
         /// <summary>Everything the phone's screen printed.</summary>
         public static StringWriter Ekrandakiler { get; } = new StringWriter();
         readonly string ev = Path.Combine(Path.GetTempPath(), "mirenix-" + Guid.NewGuid().ToString("N"));
-        readonly Microsoft.AspNetCore.Builder.WebApplication sunucu;
+        readonly WebApplication sunucu;
+        readonly WebApplication hataSunucusu;
+
+        static int BosPort()
+        {
+            var dinleyici = new TcpListener(IPAddress.Loopback, 0);
+            dinleyici.Start();
+            int port = ((IPEndPoint)dinleyici.LocalEndpoint).Port;
+            dinleyici.Stop();
+            return port;
+        }
 
         public Kurulum()
         {
             Directory.CreateDirectory(ev);
             Console.SetOut(TextWriter.Synchronized(Ekrandakiler));
             Environment.SetEnvironmentVariable("HOME", ev);
-            var dinleyici = new TcpListener(IPAddress.Loopback, 0);
-            dinleyici.Start();
-            Port = ((IPEndPoint)dinleyici.LocalEndpoint).Port;
-            dinleyici.Stop();
+            Port = BosPort();
             Veri = Veri.Yukle(Path.Combine(AppContext.BaseDirectory, "veri.json"));
             sunucu = StokSunucusu.Olustur(Port, Veri);
             sunucu.StartAsync().Wait();
+            HataPort = BosPort();
+            var kurucu = WebApplication.CreateBuilder();
+            kurucu.Logging.ClearProviders();
+            kurucu.WebHost.UseUrls($"http://127.0.0.1:{HataPort}");
+            hataSunucusu = kurucu.Build();
+            hataSunucusu.Run(istek =>
+            {
+                istek.Response.StatusCode = 500;
+                return istek.Response.WriteAsync("<html><body>Sunucu hatası</body></html>");
+            });
+            hataSunucusu.StartAsync().Wait();
 
             // The app's files folder, which the phone makes at start, gets the settings file first.
             Environment.GetFolderPath(Environment.SpecialFolder.Personal, Environment.SpecialFolderOption.Create);
@@ -52,6 +76,7 @@ namespace MireNix.Tests
         public void Dispose()
         {
             sunucu.StopAsync().Wait();
+            hataSunucusu.StopAsync().Wait();
             Directory.Delete(ev, true);
         }
     }
@@ -113,6 +138,21 @@ namespace MireNix.Tests
             var giris = ((StackLayout)tarayici.Content).Children.OfType<Entry>().Single();
             Ekran.Yaz(giris, kod);
             return Ekran.Gir(giris);
+        }
+
+        /// <summary>Runs the steps with the app pointed at the server that answers with an error page.</summary>
+        public static string HataSayfasiyla(Func<string> adimlar)
+        {
+            string port = genelayar.port;
+            genelayar.port = Kurulum.HataPort.ToString();
+            try
+            {
+                return adimlar();
+            }
+            finally
+            {
+                genelayar.port = port;
+            }
         }
 
         public static string[] Satirlar() =>

@@ -34,6 +34,8 @@ namespace MireNix.Tests
             var sayim = Kurulum.Veri.sayimlar.Last();
             Assert.Equal((2, 1, 7.5, 0.0), (sayim.depono, sayim.stokno, sayim.adet, sayim.onceadet));
             Assert.Equal(0, Kurulum.Veri.Kalan(3, 1));
+            Ekran.Yaz(adet, "8");
+            Assert.Contains("[Hata] Hata Oluştu !", HataSayfasiyla(() => Ekran.Dokun(tus)));
 
             Ekran.Geri();
             Assert.Equal(new[] { "8690000000011 | ELMA-01  ELMA AMASYA  MANAV  7.5" }, Satirlar());

@@ -56,6 +56,10 @@ namespace MireNix.Tests
             Assert.Equal("TR-999", satir.EkBarkod);
             Ekran.Satir(Oge<ListView>("ListViewStoklar"), 0);
             Assert.Equal("D-07", Oge<Entry>("txtraf").Text);
+            Ekran.Yaz(Oge<Entry>("txtraf"), "e-01");
+            Ekran.Yaz(Oge<Entry>("txtbarkod2"), "tr-000");
+            string cikti = HataSayfasiyla(() => Ekran.Dokun(Oge<Button>("btnrafdegistir")) + Ekran.Dokun(Oge<Button>("btnbarkod")));
+            Assert.DoesNotContain("Değişti !", cikti);
         }
 
         [Fact]
@@ -68,8 +72,13 @@ namespace MireNix.Tests
             byte[] resim = { 0xFF, 0xD8, 0xFF, 0xE0, 1, 2, 3, 4, 0xFF, 0xD9 };
             Kamera.Resim = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".jpg");
             File.WriteAllBytes(Kamera.Resim, resim);
+            string klasor = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal), "my_images");
+            string[] reddedilen;
             try
             {
+                Assert.Contains("[Hata] Hata Oluştu !", HataSayfasiyla(() => Ekran.Dokun(Oge<Button>("CameraButton"))));
+                reddedilen = Directory.GetFiles(klasor);
+                Assert.Single(reddedilen);
                 Assert.Contains("[Bilgi] Resim İşlendi [Tamam]", Ekran.Dokun(Oge<Button>("CameraButton")));
             }
             finally
@@ -86,9 +95,8 @@ namespace MireNix.Tests
                 var yok = istemci.GetAsync($"http://127.0.0.1:{Kurulum.Port}/resim?stokno=3").Result;
                 Assert.Equal(HttpStatusCode.NotFound, yok.StatusCode);
             }
-            // The uploaded copy is removed from the app's files.
-            string klasor = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal), "my_images");
-            Assert.Empty(Directory.GetFiles(klasor));
+            // The uploaded copy is removed from the app's files; the one the server refused stays.
+            Assert.Equal(reddedilen, Directory.GetFiles(klasor));
         }
 
         [Fact]

@@ -16,13 +16,17 @@ namespace MireNix.Tests
             string cikti = GirisYap("yonetici", "yanlis");
             Assert.Contains("[Hata] Kullanıcı adı veya şifresi yanlış [Tamam]", cikti);
             Assert.False(genelayar.girildimi);
+            Ekran.Yaz(Oge<Entry>("txtsifre"), "1234");
+            cikti = HataSayfasiyla(() => Ekran.Dokun(Oge<Button>("giristus")));
+            Assert.Contains("[Hata] Hata Oluştu !", cikti);
+            Assert.Contains("[Hata] Kullanıcı adı veya şifresi yanlış [Tamam]", cikti);
+            Assert.False(genelayar.girildimi);
 
             var hatirla = Oge<CheckBox>("sakla");
             if (!hatirla.IsChecked)
             {
                 Ekran.Dokun(hatirla);
             }
-            Ekran.Yaz(Oge<Entry>("txtsifre"), "1234");
             Assert.Contains("[Bilgi] Giriş Başarılı [Tamam]", Ekran.Dokun(Oge<Button>("giristus")));
             Assert.True(genelayar.girildimi);
             Assert.Equal(2, genelayar.depono);
@@ -51,6 +55,10 @@ namespace MireNix.Tests
             Assert.Contains("♪ Hoparlör", Okut("111"));
             Ekran.Dokun(Oge<Button>("barkodtus"));
             Assert.Contains("♪ Hoparlör", Okut("222"));
+            Ekran.Dokun(Oge<Button>("barkodtus"));
+            string cikti = HataSayfasiyla(() => Okut("333"));
+            Assert.Contains("[Hata] Hata Oluştu !", cikti);
+            Assert.DoesNotContain("Hoparlör", cikti);
 
             Assert.Equal(new[] { "111", "222" }, Kurulum.Veri.okutulanlar.TakeLast(2));
             Assert.IsType<formokut>(Ekran.Sayfa);
@@ -70,7 +78,16 @@ namespace MireNix.Tests
         [Fact]
         public void Yeni_Stok_Ekle_kayitli_barkodla_formu_doldurur_ve_degisikligi_Turkce_buyuk_harfle_saklar()
         {
-            BarkodBul("8690000000035");
+            BarkodBul("8690000000011");
+            Assert.Equal("MANAV", Oge<Picker>("departmanlar").SelectedItem);
+            // A failed lookup leaves no card: the pickers still change and saving is refused.
+            Assert.Contains("[Hata] Hata Oluştu !", HataSayfasiyla(() => Ekran.Gir(Oge<Entry>("barkod"))));
+            Ekran.Sec(Oge<Picker>("anakatagori"), 1);
+            Ekran.Sec(Oge<Picker>("angruplar"), 1);
+            Assert.Contains("[Bilgi] Yeni Stok Ekleme", Ekran.Dokun(Oge<Button>("kaydettusu")));
+
+            Ekran.Yaz(Oge<Entry>("barkod"), "8690000000035");
+            Ekran.Gir(Oge<Entry>("barkod"));
             Assert.Equal("SU-05", Oge<Entry>("kod").Text);
             Assert.Equal("DOĞAL KAYNAK SUYU 5 L", Oge<Entry>("adi").Text);
             Assert.Equal("GIDA", Oge<Picker>("anakatagori").SelectedItem);
