@@ -33,7 +33,7 @@ namespace MireNix
                 sonuc = icerik.Content.ReadAsStringAsync().Result;
                 // Only the exact reply "evet" grants the right; any other text, including an error
                 // page, leaves varmi false.
-                varmi = (sonuc == "evet") ? true : false;
+                varmi = sonuc == "evet";
             }
             catch (Exception ex)
             {

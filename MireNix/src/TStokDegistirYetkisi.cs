@@ -33,7 +33,7 @@ namespace MireNix
                 sonuc = icerik.Content.ReadAsStringAsync().Result;
                 // Only the exact reply "evet" grants the right; case or surrounding whitespace
                 // makes the comparison fail.
-                varmi = (sonuc == "evet") ? true : false;
+                varmi = sonuc == "evet";
             }
             catch (Exception ex)
             {

@@ -33,7 +33,7 @@ namespace MireNix
                 sonuc = icerik.Content.ReadAsStringAsync().Result;
                 // Only the exact reply "evet" grants the right; any other body sets varmi to
                 // false.
-                varmi = (sonuc == "evet") ? true : false;
+                varmi = sonuc == "evet";
             }
             catch (Exception ex)
             {

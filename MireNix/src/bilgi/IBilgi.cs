@@ -1,7 +1,3 @@
-using MireNix;
-using Plugin.SimpleAudioPlayer;
-using Xamarin.Forms;
-
 namespace MireNix.bilgi
 {
     /// <summary>

@@ -53,7 +53,7 @@ namespace MireNix.model
                     // Caching is off, so each binding fetches the image from the server again.
                     return new UriImageSource
                     {
-                        Uri = new Uri(genelayar.yol + "resim?stokno=" + StokNo.ToString()),
+                        Uri = new Uri(genelayar.yol + "resim?stokno=" + StokNo),
                         CachingEnabled = false
                     };
                 }
