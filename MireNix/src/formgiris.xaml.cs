@@ -72,7 +72,7 @@ namespace MireNix
             string sonuc = "";
             // Fallback body shaped like a failed reply, replaced by the server text when the
             // request returns.
-            string varsayilan = "{\"sounuc\":0,\"degistirme\":\"HAYIR\",\"gorme\":\"HAYIR\"}";
+            string varsayilan = "{\"sonuc\":0,\"degistirme\":\"HAYIR\",\"gorme\":\"HAYIR\"}";
             var postData = new List<KeyValuePair<string, string>>();
 
             postData.Add(new KeyValuePair<string, string>("adi", txtkullanici.Text.Trim()));
@@ -92,12 +92,12 @@ namespace MireNix
                 
 
             }
-            catch (Exception eex)
+            catch (Exception ex)
             {
-                await DisplayAlert("Hata", "Hata Oluştu !\n" + eex.Message, "Tamam");
+                await DisplayAlert("Hata", "Hata Oluştu !\n" + ex.Message, "Tamam");
                 // On a network failure or an error status the caller gets a body with the result set
                 // to zero, so sign-in fails after the error alert.
-                sonuc = "{\"sounuc\":0,\"degistirme\":\"HAYIR\",\"gorme\":\"HAYIR\"}";
+                sonuc = "{\"sonuc\":0,\"degistirme\":\"HAYIR\",\"gorme\":\"HAYIR\"}";
             }
 
             return sonuc;

@@ -23,9 +23,9 @@ namespace MireNix
         public formokut()
         {
             InitializeComponent();
-            Stream resim = typeof(App).GetTypeInfo().Assembly.GetManifestResourceStream("MireNix.resource.scan.mp3");
+            Stream ses = typeof(App).GetTypeInfo().Assembly.GetManifestResourceStream("MireNix.resource.scan.mp3");
             audio = CrossSimpleAudioPlayer.Current;
-            audio.Load(resim);
+            audio.Load(ses);
             audio.Play();
             ListViewStoklar.ItemsSource = liste;
         }
@@ -63,12 +63,12 @@ namespace MireNix
                     await Navigation.PopAsync();
                   
                     // A null or empty result is dropped without posting.
-                    string tur = result?.Text ?? string.Empty;
+                    string okunan = result?.Text ?? string.Empty;
 
-                    if (tur != string.Empty)
+                    if (okunan != string.Empty)
                     {
-                        gelenbarkod = tur;                      
-                        bool gondersonucu = await GonderAsync(gelenbarkod);
+                        gelenbarkod = okunan;                      
+                        await GonderAsync(gelenbarkod);
                     }              
 
                 });
@@ -81,11 +81,11 @@ namespace MireNix
         {
             bool sonuc = false;
            
-            var nvc = new List<KeyValuePair<string, string>>();
+            var postData = new List<KeyValuePair<string, string>>();
            
-            nvc.Add(new KeyValuePair<string, string>("barkod", gelenbarkod));
+            postData.Add(new KeyValuePair<string, string>("barkod", gelenbarkod));
        
-            var req = new FormUrlEncodedContent(nvc);
+            var req = new FormUrlEncodedContent(postData);
 
             // Demo mode lists and beeps without posting and always reports success.
             if (genelayar.demo)

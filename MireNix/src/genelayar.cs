@@ -40,23 +40,23 @@ namespace MireNix
         }
         public static void Yukle()
         {
-            var x = DependencyService.Get<IBilgi>().Yukle();
+            var metin = DependencyService.Get<IBilgi>().Yukle();
             genelayar.client.MaxResponseContentBufferSize = 9999999;
-            if (x != string.Empty)
+            if (metin != string.Empty)
             {
-                var a = JsonConvert.DeserializeObject<gecici>(x);
-                genelayar.ip = a.ip;
-                genelayar.port = a.port;
-                genelayar.kullaniciadi = a.kullaniciadi;
-                genelayar.kullanicisifre = a.kullanicisifre;
-                genelayar.sakla = a.sakla;
+                var ayar = JsonConvert.DeserializeObject<gecici>(metin);
+                genelayar.ip = ayar.ip;
+                genelayar.port = ayar.port;
+                genelayar.kullaniciadi = ayar.kullaniciadi;
+                genelayar.kullanicisifre = ayar.kullanicisifre;
+                genelayar.sakla = ayar.sakla;
 
             }
         }
         public static void Sakla()
         {
-            var x = JsonConvert.SerializeObject(new gecici { kullaniciadi = kullaniciadi, kullanicisifre = kullanicisifre, port = port, ip = ip, sakla = sakla });
-            DependencyService.Get<IBilgi>().Kaydet(x);
+            var metin = JsonConvert.SerializeObject(new gecici { kullaniciadi = kullaniciadi, kullanicisifre = kullanicisifre, port = port, ip = ip, sakla = sakla });
+            DependencyService.Get<IBilgi>().Kaydet(metin);
         }
     }
 

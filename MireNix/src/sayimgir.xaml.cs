@@ -43,10 +43,10 @@ namespace MireNix
             }
             catch { await DisplayAlert("Hata", "Lütfen Geçerli Sayı Giriniz", "Tamam"); }
         }
-        async void SayimGir(double alin)
+        async void SayimGir(double adet)
         {
             bool hata = false;
-            string ssa = "";
+            string sonuc = "";
             IsBusy = true;
             List<KeyValuePair<string, string>> postData = new List<KeyValuePair<string, string>>
                 {
@@ -55,7 +55,7 @@ namespace MireNix
                     new KeyValuePair<string,string>("barkod",gelenstok.Barkod),
                     new KeyValuePair<string,string>("kod",gelenstok.Kod),
                     new KeyValuePair<string,string>("adi",gelenstok.Adi),
-                    new KeyValuePair<string, string>("adet", alin.ToString().Replace(",",".")),
+                    new KeyValuePair<string, string>("adet", adet.ToString().Replace(",",".")),
                     new KeyValuePair<string, string>("onceadet", gelenstok.kalan.ToString().Replace(",",".")),
                     new KeyValuePair<string, string>("depono", genelayar.depono.ToString())
                 };
@@ -66,23 +66,23 @@ namespace MireNix
                 // An HTTP error reply throws here, so it is reported below rather than counted as
                 // success.
                 response.EnsureSuccessStatusCode();
-                ssa = response.Content.ReadAsStringAsync().Result;
+                sonuc = response.Content.ReadAsStringAsync().Result;
 
             }
-            catch (Exception xm)
+            catch (Exception ex)
             {
-                ssa = xm.Message;
+                sonuc = ex.Message;
                 hata = true;
             }
             if (hata)
             {
                 IsBusy = false;
-                await DisplayAlert("Hata", "Hata Oluştu !\n" + ssa, "Tamam");
+                await DisplayAlert("Hata", "Hata Oluştu !\n" + sonuc, "Tamam");
             }
             else
             {
                 IsBusy = false;
-                gelenstok.kalan = alin;
+                gelenstok.kalan = adet;
                 await DisplayAlert("Bilgi", "Değişiklik Yapıldı", "Tamam");
             }
         }
