@@ -15,8 +15,6 @@ namespace MireNix
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class frmstok : ContentPage
     {
-        private string _sonbarkod;
-        private int count = 0;
         gecicistok GeciStok=null;
         public frmstok()
         {
@@ -256,7 +254,6 @@ namespace MireNix
                 scanPage.IsScanning = false;
                 Device.BeginInvokeOnMainThread(async () =>
                 {
-                    string okunantur = result?.BarcodeFormat.ToString() ?? string.Empty;
                     string numara = result?.Text ?? string.Empty;
                     // The scanner page is popped before the lookup so that Doldur and any alerts
                     // appear on this form.
@@ -322,8 +319,8 @@ namespace MireNix
             {
                 if (GeciStok?.stokno == 0)
                 {
-                    var ne = await EskidenVarmi();
-                    if (ne != 0 || ne != GeciStok.stokno)
+                    var kayitli = await EskidenVarmi();
+                    if (kayitli != 0 || kayitli != GeciStok.stokno)
                     {
                         devam = false;
                         await DisplayAlert("Hata", "Bu Barkod Kayıtlıdır !\nStok kartını değiştirmek için barkod alanında \nEnter tuşuna basınız veya barkod okutunuz!", "Kapat");
@@ -337,7 +334,7 @@ namespace MireNix
         /// </summary>
         async Task<int> EskidenVarmi()
         {
-            int sonucne = 0;
+            int barkodno = 0;
             bool hata = false;
             // A blank barcode returns 0 without a request, the same as "not found".
             if (barkod.Text.Trim() == "") { return 0; }
@@ -367,12 +364,12 @@ namespace MireNix
                 await DisplayAlert("Hata", "Hata Oluştu !\n" + sonuc, "Tamam");
                 return 0;
             }
-            var kk = JsonConvert.DeserializeObject<barkodsor>(sonuc);
-            sonucne = kk.barkodno;
+            var cevap = JsonConvert.DeserializeObject<barkodsor>(sonuc);
+            barkodno = cevap.barkodno;
             IsBusy = false;
             mesgul.IsVisible = false;
             mesgul.IsRunning = false;
-            return sonucne;
+            return barkodno;
         }
 
         private async void ToolbarItem_Clicked(object sender, EventArgs e)
@@ -414,8 +411,8 @@ namespace MireNix
         }
         private async void kaydettusu_Clicked(object sender, EventArgs e)
         {
-            var ne = await KontrolET();
-            if (!ne) { return; }
+            var gecerli = await KontrolET();
+            if (!gecerli) { return; }
             if (GeciStok == null) { return; }
             // Esle has no awaits, so it finishes copying the form into GeciStok before Gonder
             // serializes the card.
@@ -561,7 +558,6 @@ namespace MireNix
                 scanPage.IsScanning = false;
                 Device.BeginInvokeOnMainThread(async () =>
                 {
-                    string okunantur = result?.BarcodeFormat.ToString() ?? string.Empty;
                     string numara = result?.Text ?? string.Empty;
                     await Navigation.PopAsync();
 

@@ -14,7 +14,7 @@ using System.Collections.Generic;
 
 namespace MireNix
 {
-    [XamlCompilationAttribute(XamlCompilationOptions.Compile)]
+    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class resimsayfa : ContentPage
     {
         /// <summary>
@@ -45,11 +45,11 @@ namespace MireNix
                 await LoadPhotoAsync(photo);
                 Console.WriteLine($"CapturePhotoAsync COMPLETED: {PhotoPath}");
             }
-            catch (FeatureNotSupportedException fnsEx)
+            catch (FeatureNotSupportedException)
             {
                 // Feature is not supported on the device
             }
-            catch (PermissionException pEx)
+            catch (PermissionException)
             {
                 // Permissions not granted
             }
@@ -81,13 +81,13 @@ namespace MireNix
         }
         /// <summary>
         /// This forwards to the real handler without awaiting it, so exceptions stay inside
-        /// CameraButton_Clicked1's own catch.
+        /// CameraButton_Clicked's own catch.
         /// </summary>
         private async void ResimCek(object sender, EventArgs e)
         {
-            CameraButton_Clicked1(sender, e);
+            CameraButton_Clicked(sender, e);
         }
-        private async void CameraButton_Clicked1(object sender, EventArgs e)
+        private async void CameraButton_Clicked(object sender, EventArgs e)
         {
             await CrossMedia.Current.Initialize();
 
@@ -154,23 +154,22 @@ namespace MireNix
 
         }
 
-        private async Task ResimGonderAsync(string p)
+        private async Task ResimGonderAsync(string dosyayolu)
         {
             string requestUrl = genelayar.yol + "resimgelen";
             // FileShare.ReadWrite lets the upload open the photo while the image source's stream
             // on the same file may still be open.
-            HttpContent fileStreamContent = new StreamContent(new FileStream(p, FileMode.Open, FileAccess.Read, FileShare.ReadWrite)
+            HttpContent fileStreamContent = new StreamContent(new FileStream(dosyayolu, FileMode.Open, FileAccess.Read, FileShare.ReadWrite)
             {
                 Position = 0
             });
             var formData = new MultipartFormDataContent();
-            HttpContent bytesContent = new StringContent(stok.StokNo);
+            HttpContent stoknoContent = new StringContent(stok.StokNo);
 
-            var filename = Path.GetFileName(p);
-            formData.Add(bytesContent, "kullanicibak");
+            formData.Add(stoknoContent, "kullanicibak");
             // Both the part name and the file name are the stock number, and the "kullanicibak"
             // field above also carries it. The original file name is not sent.
-            formData.Add(fileStreamContent, stok.StokNo, stok.StokNo.ToString());
+            formData.Add(fileStreamContent, stok.StokNo, stok.StokNo);
             try
             {
                 HttpResponseMessage response = await client.PostAsync(requestUrl, formData);
@@ -178,9 +177,9 @@ namespace MireNix
                 var responseString = response.Content.ReadAsStringAsync().Result;
                 // The local photo is deleted only once the server accepted it. An error status or
                 // any other exception reaches the catch, and in that case the file stays on disk.
-                if (File.Exists(p))
+                if (File.Exists(dosyayolu))
                 {
-                    File.Delete(p);
+                    File.Delete(dosyayolu);
                 }
                 await DisplayAlert("Bilgi", "Resim İşlendi", "Tamam");
                 GeriGetir?.Invoke(stok.Barkod);
@@ -197,7 +196,6 @@ namespace MireNix
 
         private async void btnokut_Clicked(object sender, EventArgs e)
         {
-            string gelenbarkod = string.Empty;
             var options = new ZXing.Mobile.MobileBarcodeScanningOptions
             {
                 PossibleFormats = new List<ZXing.BarcodeFormat>()
@@ -222,17 +220,15 @@ namespace MireNix
                 // Pop the page and show the result  
                 Device.BeginInvokeOnMainThread(() =>
                 {
-                    string BarcodeType = result?.BarcodeFormat.ToString() ?? string.Empty;
-                    string BarkodValue = result?.Text ?? string.Empty;
+                    string okunan = result?.Text ?? string.Empty;
                     // PopAsync is not awaited, so the entry may be filled while the pop animation
                     // is still running.
                     Navigation.PopAsync();
                     // An empty or null scan result pops the page but leaves the current barcode
                     // text unchanged.
-                    if (BarkodValue != string.Empty)
+                    if (okunan != string.Empty)
                     {
-                        gelenbarkod = BarkodValue;
-                        txtbarkod2.Text = BarkodValue;
+                        txtbarkod2.Text = okunan;
                     }
                 });
             };
@@ -242,7 +238,6 @@ namespace MireNix
 
         private async void btnrafokut_Clicked(object sender, EventArgs e)
         {
-            string gelenbarkod = string.Empty;
             var options = new ZXing.Mobile.MobileBarcodeScanningOptions
             {
                 PossibleFormats = new List<ZXing.BarcodeFormat>()
@@ -265,15 +260,13 @@ namespace MireNix
                 // Pop the page and show the result  
                 Device.BeginInvokeOnMainThread(() =>
                 {
-                    string BarcodeType = result?.BarcodeFormat.ToString() ?? string.Empty;
-                    string BarkodValue = result?.Text ?? string.Empty;
+                    string okunan = result?.Text ?? string.Empty;
                     // Same flow as the manufacturer scan, but the result goes into the shelf
                     // field.
                     Navigation.PopAsync();
-                    if (BarkodValue != string.Empty)
+                    if (okunan != string.Empty)
                     {
-                        gelenbarkod = BarkodValue;
-                        txtraf.Text = BarkodValue;
+                        txtraf.Text = okunan;
                     }
                 });
             };
@@ -286,7 +279,7 @@ namespace MireNix
             bool sonuc = false;
             var values = new List<KeyValuePair<string, string>>
                         {
-                            new KeyValuePair<string, string>("stokno", stok.StokNo.ToString()),
+                            new KeyValuePair<string, string>("stokno", stok.StokNo),
                             new KeyValuePair<string, string>("raf",txtraf.Text.Trim().ToUpper())
                         };
             var content = new FormUrlEncodedContent(values);
@@ -321,7 +314,7 @@ namespace MireNix
                 return;
             }
             bool sonuc = await RafDegistir();
-            if (sonuc == true)
+            if (sonuc)
             {
                 await DisplayAlert("Bilgi", "Raf Değişti !", "Tamam");
             }
@@ -334,7 +327,7 @@ namespace MireNix
             bool sonuc = false;
             var values = new List<KeyValuePair<string, string>>
                         {
-                            new KeyValuePair<string, string>("stokno", stok.StokNo.ToString()),
+                            new KeyValuePair<string, string>("stokno", stok.StokNo),
                             new KeyValuePair<string, string>("ekbarkod",txtbarkod2.Text.Trim().ToUpper())
                         };
             var content = new FormUrlEncodedContent(values);
@@ -368,7 +361,7 @@ namespace MireNix
                 return;
             }
             bool sonuc = await EkBarkodDegistir();
-            if (sonuc == true)
+            if (sonuc)
             {
                 await DisplayAlert("Bilgi", "Barkod Değişti !", "Tamam");
             }
@@ -386,8 +379,7 @@ namespace MireNix
             // reverts to the old text. Typing "12a" restores "12". The revert raises TextChanged
             // again with a value that parses, so it does not loop. Note that int.TryParse also
             // accepts a leading sign, so "-3" stays.
-            bool a = int.TryParse(e.NewTextValue, out y);
-            if (a == false)
+            if (!int.TryParse(e.NewTextValue, out y))
             {
                 ((Entry)sender).Text = e.OldTextValue;
             }
